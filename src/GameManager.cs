@@ -182,6 +182,7 @@ public class GameManager : MonoBehaviour
         if (score >= targetScore && !addedLevel)
         {
             AddDifficultyLevel();
+            AdjustScrollSpeed(speedIncrease);
             // Targets are evenly spaced. For example, with scoreToReachNextLevel = 100 the levels
             // are added at scores 100, 200, 300 and so on.
             targetScore += scoreToReachNextLevel;
@@ -343,9 +344,6 @@ public class GameManager : MonoBehaviour
             {
                 scrollSpeed = maxScrollSpeed;
                 atMaxSpeed = true;
-            } else
-            {
-                scrollSpeed -= value;
             }
             AdjustExistingObjects();
         }

@@ -54,9 +54,8 @@ public class MusicManager : MonoBehaviour
     {
         AudioSource audioSource = GetAudioSource();
 
-        // Each second adds 0.01 / FadeTime, so reaching 0.75 takes 75 × FadeTime seconds, not
-        // FadeTime.
-        float startVolume = 0.01f;
+        // Each second adds 0.75 / FadeTime, so reaching 0.75 takes FadeTime seconds.
+        float startVolume = 0.75f;
 
         audioSource.volume = 0;
         

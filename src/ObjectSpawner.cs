@@ -55,13 +55,11 @@ public class ObjectSpawner : MonoBehaviour
         return xPosition;
     }
 
-     //uses the OverlapSphere method to check for a space where there are
+     //uses the OverlapCircleAll method to check for a space where there are
      //no other objects (empty space)
     private bool spaceForNewObject(Vector3 spawnPosition)
     {
-        // This uses the 3D physics query, so it only sees 3D colliders, not the 2D colliders used
-        // elsewhere in this game.
-        Collider[] collider = Physics.OverlapSphere(spawnPosition, 1f);
+        Collider2D[] collider = Physics2D.OverlapCircleAll(spawnPosition, 1f);
 
         if(collider.Length == 0)
         {

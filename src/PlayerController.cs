@@ -96,6 +96,7 @@ public class PlayerController : MonoBehaviour
         // damage, leaving immunity set.
         if (isWearingHelmet)
         {
+            isWearingHelmet = false;
             SetPlayerPrefsBool("isWearingHelmet", false);
             gameObject.transform.Find("Body/Head/Saber_Helmet").GetComponent<SpriteRenderer>().enabled = false;
             // The dropped helmet spawns one unit above the player and is pushed back with an

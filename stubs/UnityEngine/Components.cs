@@ -157,18 +157,18 @@ namespace UnityEngine
         }
 
         public static bool GetIgnoreCollision(Collider2D a, Collider2D b) => ignored.Contains((a, b));
-    }
 
-    public class Collider : Behaviour
-    {
-    }
-
-    public static class Physics
-    {
-        /// <summary>The enabled 3D colliders whose object lies within the radius.</summary>
-        public static Collider[] OverlapSphere(Vector3 position, float radius)
+        /// <summary>The enabled colliders whose box (position ± BoxCollider2D.size / 2; a point for
+        /// other shapes) comes within the radius of the point.</summary>
+        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius)
         {
-            return Object.FindObjectsOfType<Collider>().Where(c => c.enabled && (c.transform.position - position).magnitude <= radius).ToArray();
+            return Object.FindObjectsOfType<Collider2D>().Where(c =>
+            {
+                var half = c is BoxCollider2D box ? box.size * 0.5f : new Vector2(0, 0);
+                var dx = Math.Max(Math.Abs(c.transform.position.x - point.x) - half.x, 0);
+                var dy = Math.Max(Math.Abs(c.transform.position.y - point.y) - half.y, 0);
+                return c.enabled && dx * dx + dy * dy <= radius * radius;
+            }).ToArray();
         }
     }
 

@@ -1,0 +1,58 @@
+using System;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>Plays GameScene as the start does: built by its builder, driven through the menu's
+/// buttons, input, frames and the engine's messages.</summary>
+public static class Scene
+{
+    /// <summary>A fresh GameScene from empty prefs (or the prefs that <paramref name="prefs"/> sets), one frame in.</summary>
+    public static GameManager Open(Action prefs = null)
+    {
+        Engine.Clear();
+        PlayerPrefs.DeleteAll();
+        prefs?.Invoke();
+        GameScene.Register();
+        Engine.Load("GameScene");
+        Engine.Frame();
+        return GameManager.Instance;
+    }
+
+    /// <summary>Opens GameScene and presses Play.</summary>
+    public static GameManager Play(Action prefs = null)
+    {
+        var game = Open(prefs);
+        Buttons.PlayGame();
+        Engine.Frame();
+        return game;
+    }
+
+    public static ButtonController Buttons => UnityEngine.Object.FindObjectsOfType<ButtonController>()[0];
+
+    public static GameObject Find(string name) => GameObject.Find(name);
+
+    public static T Get<T>(string name) => GameObject.Find(name).GetComponent<T>();
+
+    /// <summary>Sends what the engine's physics or renderer would, with the other object's collider
+    /// (or a collision with it), and plays a frame.</summary>
+    public static void Send(GameObject target, string message, GameObject other = null)
+    {
+        var collider = other?.GetComponent<Collider2D>();
+        target.SendMessage(message, message.StartsWith("OnCollision") ? new Collision2D(collider) : collider);
+        Engine.Frame();
+    }
+
+    /// <summary>How many objects of that name are in the scene.</summary>
+    public static int Count(string name) => UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == name);
+
+    /// <summary>The body of the first archer of the first cluster.</summary>
+    public static GameObject Enemy() => Find("Enemy").transform.Find("Body").gameObject;
+
+    /// <summary>The first archer comes into view and shoots; returns its arrow.</summary>
+    public static GameObject Arrow()
+    {
+        Send(Enemy(), "OnBecameVisible");
+        Engine.Run(0.6f);
+        return Find("Projectile(Clone)");
+    }
+}
