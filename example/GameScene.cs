@@ -16,11 +16,8 @@ public static class GameScene
         var spawnPoint = Make("ObjectSpawnPoint", null, 20, 0);
 
         var helmet = Prefab("Helmet", typeof(Rigidbody2D), typeof(SpriteRenderer));
-        var spear = Make("Spear");
-        spear.layer = 26;
-        Add<Rigidbody2D>(spear, ("bodyType", RigidbodyType2D.Kinematic));
-        AddAll(spear, typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(Animator), typeof(ScrollingObjectController));
-        Add<SpearController>(spear, ("spearHit", spear.AddComponent<AudioSource>()));
+        var spear = Spear("Spear", null);
+        spear.AddComponent<ScrollingObjectController>();
         Engine.MakePrefab(spear);
 
         var player = Make("player", null, -10, -1);
@@ -45,7 +42,7 @@ public static class GameScene
         Engine.MakePrefab(arrow);
 
         var sabertooth = Make("Sabertooth");
-        AddAll(sabertooth, typeof(Rigidbody2D), typeof(Animator), typeof(RagdollController));
+        AddAll(sabertooth, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Animator), typeof(RagdollController));
         Add<SabertoothController>(sabertooth, ("speed", 6f));
         var saberBody = Part("Body", sabertooth);
         Part("Jaw", Part("Head", saberBody));
@@ -86,8 +83,7 @@ public static class GameScene
             var group = Make("Enemies", cluster);
             EnemyGroup(group, arrow, 4);
             EnemyGroup(group, arrow, 8);
-            var tree = Draggable("Tree", Make("Trees", cluster), 12);
-            Add<TreeController>(tree, ("treeHit", tree.GetComponent<AudioSource>()));
+            Spear("SpearPickup", cluster);
             Add<SaberSpawner>(Make("SaberSpawner", cluster, 22, -1), ("player", player), ("saber", sabertooth), ("distanceToPlayer", 15f));
             AddAll(Make("EndPoint", cluster, 30, -1), typeof(SpriteRenderer), typeof(EndPointController));
             var sheet = Make("Grass", cluster, 2, -3);
@@ -100,7 +96,7 @@ public static class GameScene
         Make("Enemies", mammoth);
         var boss = Make("Boss", mammoth, -6, 0);
         AddAll(boss, typeof(Rigidbody2D), typeof(BoxCollider2D));
-        Add<BossController>(boss, ("bossHealth", health), ("speed", -1f), ("speedWhenHit", -4f), ("damagePerHit", 25f));
+        Add<BossController>(boss, ("bossHealth", health), ("speed", -1f), ("speedWhenHit", -4f), ("damagePerHit", 50f));
         clusterSpawnerFields.Add(("clusterHolderBoss", Engine.MakePrefab(bossHolder).transform));
 
         var spawner = Make("ObjectSpawner");
@@ -155,7 +151,7 @@ public static class GameScene
     }
 
     /// <summary>The parts a terrain cluster and the boss's arena share: a scrolling root, a pit
-    /// with its marker area, and a rock.</summary>
+    /// with its marker area, a rock and a tree.</summary>
     private static GameObject Cluster(string name, GameObject holder, Dictionary<string, object> bridges, GameObject marker)
     {
         var cluster = Make(name, holder);
@@ -168,7 +164,20 @@ public static class GameScene
         Add<PitfallController>(pit, ("woodBridge", bridges["woodBridge"]), ("rockBridge", bridges["rockBridge"]));
         Add<PitfallMarkerArea>(Make("PitfallMarkerArea", cluster, 14, 0), ("pitfallMarker", marker));
         Draggable("Rock", Make("Rocks", cluster), 14).AddComponent<RockController>();
+        var tree = Draggable("Tree", Make("Trees", cluster), 12);
+        Add<TreeController>(tree, ("treeHit", tree.GetComponent<AudioSource>()));
         return cluster;
+    }
+
+    /// <summary>A spear lying to be picked up (dropped-spear layer 26), held still.</summary>
+    private static GameObject Spear(string name, GameObject parent)
+    {
+        var spear = Make(name, parent, 10, -1);
+        spear.layer = 26;
+        Add<Rigidbody2D>(spear, ("bodyType", RigidbodyType2D.Kinematic));
+        AddAll(spear, typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(Animator));
+        Add<SpearController>(spear, ("spearHit", spear.AddComponent<AudioSource>()));
+        return spear;
     }
 
     private static GameObject Draggable(string name, GameObject parent, float x)

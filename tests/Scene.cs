@@ -1,6 +1,10 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using Xunit;
+
+// The engine's state is static and shared, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>Plays GameScene as the start does: built by its builder, driven through the menu's
 /// buttons, input, frames and the engine's messages.</summary>
@@ -25,6 +29,16 @@ public static class Scene
         Buttons.PlayGame();
         Engine.Frame();
         return game;
+    }
+
+    /// <summary>Raises the score to each next target until the difficulty reaches the level.</summary>
+    public static void ReachLevel(GameManager game, int level)
+    {
+        for (var current = game.GetDifficultyLevel(); current < level; current++)
+        {
+            game.score = 100 * current;
+            Engine.Run(1.05f);
+        }
     }
 
     public static ButtonController Buttons => UnityEngine.Object.FindObjectsOfType<ButtonController>()[0];
