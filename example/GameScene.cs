@@ -53,21 +53,7 @@ public static class GameScene
         Part("Tail", saberBody);
         Engine.MakePrefab(sabertooth);
 
-        var bridges = new Dictionary<string, object>();
-        foreach (var kind in new[] { "wood", "rock" })
-        {
-            var bridge = Make(kind == "wood" ? "WoodBridge" : "RockBridge");
-            bridge.AddComponent<Animator>();
-            var pieces = new GameObject[3];
-            for (var i = 0; i < pieces.Length; i++)
-            {
-                pieces[i] = Make("BridgePiece", bridge, i - 1, 0);
-                Add<Rigidbody2D>(pieces[i], ("bodyType", RigidbodyType2D.Kinematic));
-                pieces[i].AddComponent<BridgePieceController>();
-            }
-            Add<BridgeController>(bridge, ("forcePoint", pieces[1]));
-            bridges[kind + "Bridge"] = Engine.MakePrefab(bridge);
-        }
+        var bridges = new[] { Bridge("WoodBridge"), Bridge("RockBridge") };
         var marker = Prefab("PitfallIndicator", typeof(Animator));
 
         var healthCanvas = Canvas("BossHealthCanvas", false);
@@ -152,7 +138,7 @@ public static class GameScene
 
     /// <summary>The parts a terrain cluster and the boss's arena share: a scrolling root, a pit
     /// with its marker area, a rock and a tree.</summary>
-    private static GameObject Cluster(string name, GameObject holder, Dictionary<string, object> bridges, GameObject marker)
+    private static GameObject Cluster(string name, GameObject holder, GameObject[] bridges, GameObject marker)
     {
         var cluster = Make(name, holder);
         Add<Rigidbody2D>(cluster, ("bodyType", RigidbodyType2D.Kinematic));
@@ -161,12 +147,27 @@ public static class GameScene
         pit.layer = 15;
         Add<Rigidbody2D>(pit, ("bodyType", RigidbodyType2D.Kinematic));
         AddAll(pit, typeof(BoxCollider2D), typeof(EdgeCollider2D), typeof(Animator));
-        Add<PitfallController>(pit, ("woodBridge", bridges["woodBridge"]), ("rockBridge", bridges["rockBridge"]));
+        Add<PitfallController>(pit, ("woodBridge", bridges[0]), ("rockBridge", bridges[1]));
         Add<PitfallMarkerArea>(Make("PitfallMarkerArea", cluster, 14, 0), ("pitfallMarker", marker));
         Draggable("Rock", Make("Rocks", cluster), 14).AddComponent<RockController>();
         var tree = Draggable("Tree", Make("Trees", cluster), 12);
         Add<TreeController>(tree, ("treeHit", tree.GetComponent<AudioSource>()));
         return cluster;
+    }
+
+    /// <summary>A bridge of three pieces; the force that throws them acts at the middle one.</summary>
+    private static GameObject Bridge(string name)
+    {
+        var bridge = Make(name);
+        bridge.AddComponent<Animator>();
+        for (var i = -1; i <= 1; i++)
+        {
+            var piece = Make("BridgePiece", bridge, i, 0);
+            Add<Rigidbody2D>(piece, ("bodyType", RigidbodyType2D.Kinematic));
+            piece.AddComponent<BridgePieceController>();
+        }
+        Add<BridgeController>(bridge, ("forcePoint", bridge.transform.GetChild(1).gameObject));
+        return Engine.MakePrefab(bridge);
     }
 
     /// <summary>A spear lying to be picked up (dropped-spear layer 26), held still.</summary>

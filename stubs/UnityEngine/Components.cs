@@ -87,7 +87,6 @@ namespace UnityEngine
 
     public enum ForceMode2D
     {
-        Force,
         Impulse
     }
 
@@ -98,7 +97,7 @@ namespace UnityEngine
         public RigidbodyType2D bodyType;
         public float drag;
 
-        public void AddForce(Vector2 force, ForceMode2D mode) => velocity += mode == ForceMode2D.Impulse ? force : force * Engine.FixedStep;
+        public void AddForce(Vector2 force, ForceMode2D mode) => velocity += force;
 
         public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode) => AddForce(force, mode);
 

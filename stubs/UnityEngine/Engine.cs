@@ -41,10 +41,7 @@ namespace UnityEngine
         /// <summary>Destroys every object and builds the named scene; Awake runs once all its objects exist.</summary>
         public static void Load(string scene)
         {
-            foreach (var o in objects.ToArray())
-            {
-                DestroyNow(o);
-            }
+            DestroyAll();
             activeScene = scene;
             building = true;
             try
@@ -73,10 +70,7 @@ namespace UnityEngine
 
         public static void Clear()
         {
-            foreach (var o in objects.ToArray())
-            {
-                DestroyNow(o);
-            }
+            DestroyAll();
             pendingDestroy.Clear();
             timers.Clear();
             builders.Clear();
@@ -227,6 +221,14 @@ namespace UnityEngine
             catch (TargetInvocationException e)
             {
                 Console.Error.WriteLine(e.InnerException);
+            }
+        }
+
+        private static void DestroyAll()
+        {
+            foreach (var o in objects.Where(o => o.transform.parent is null).ToArray())
+            {
+                DestroyNow(o);
             }
         }
 

@@ -68,15 +68,12 @@ namespace UnityEngine
         public Transform transform { get; }
         public GameObject gameObject => this;
 
+        /// <summary>With typeof(RectTransform) among the components, a UI object.</summary>
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
             transform = (Transform)Attach(components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform());
             Engine.objects.Add(this);
-            foreach (var type in components.Where(t => !typeof(Transform).IsAssignableFrom(t)))
-            {
-                AddComponent(type);
-            }
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();

@@ -23,8 +23,6 @@ namespace UnityEngine
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
 
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-
-        public override string ToString() => FormattableString.Invariant($"({x:0.##}, {y:0.##})");
     }
 
     public struct Vector3
@@ -87,10 +85,10 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>The entries of a projection that an orthographic view uses.</summary>
+    /// <summary>The entries of an orthographic projection that map x and y.</summary>
     public struct Matrix4x4
     {
-        public float m00, m11, m22, m03, m13, m23;
+        public float m00, m11, m03, m13;
 
         public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
         {
@@ -98,10 +96,8 @@ namespace UnityEngine
             {
                 m00 = 2 / (right - left),
                 m11 = 2 / (top - bottom),
-                m22 = -2 / (zFar - zNear),
                 m03 = -(right + left) / (right - left),
-                m13 = -(top + bottom) / (top - bottom),
-                m23 = -(zFar + zNear) / (zFar - zNear)
+                m13 = -(top + bottom) / (top - bottom)
             };
         }
     }
