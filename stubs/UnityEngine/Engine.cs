@@ -106,7 +106,7 @@ namespace UnityEngine
                 Time.time = (float)fixedNow;
                 Time.deltaTime = FixedStep;
                 Each("FixedUpdate");
-                foreach (var body in SceneObjects().SelectMany(o => o.components.OfType<Rigidbody2D>()).ToArray())
+                foreach (var body in Object.FindObjectsOfType<Rigidbody2D>())
                 {
                     if (body.bodyType != RigidbodyType2D.Static)
                     {
