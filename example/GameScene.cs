@@ -88,7 +88,10 @@ public static class GameScene
         var spawner = Make("ObjectSpawner");
         spawner.tag = "ObjectSpawner";
         Add<ClusterSpawner>(spawner, clusterSpawnerFields.ToArray());
-        Add<ObjectSpawner>(spawner, ("plant", Prefab("Plant", typeof(SpriteRenderer))), ("objectSpawnPoint", spawnPoint));
+        var plant = Make("Plant");
+        Add<Rigidbody2D>(plant, ("bodyType", RigidbodyType2D.Kinematic));
+        AddAll(plant, typeof(SpriteRenderer), typeof(ScrollingObjectController));
+        Add<ObjectSpawner>(spawner, ("plant", Engine.MakePrefab(plant)), ("objectSpawnPoint", spawnPoint));
 
         var storm = Make("Storm");
         Add<Rigidbody2D>(storm, ("bodyType", RigidbodyType2D.Kinematic));
@@ -99,7 +102,8 @@ public static class GameScene
         var music = Make("MusicLayers");
         foreach (var layer in new[] { "Menu", "Layer0", "Layer1", "Layer2", "Layer3", "Layer4", "Layer5", "Layer6" })
         {
-            AddAll(Make(layer, music), typeof(AudioSource), typeof(MusicManager));
+            // Layers 2 to 6 are silent until their level fades them in.
+            Add<AudioSource>(Make(layer, music), ("volume", layer is "Menu" or "Layer0" or "Layer1" ? 1f : 0f)).gameObject.AddComponent<MusicManager>();
         }
         GameObject.Find("Menu").GetComponent<AudioSource>().Play();
         var sounds = Make("SoundEffects").AddComponent<SoundEffects>();

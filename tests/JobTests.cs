@@ -145,10 +145,14 @@ public class JobTests
     [Fact]
     public void Job07_AmbientPlants_SpawnEverySecond_OnlyWhereNoColliderIsNear_NoneAfterGameOver()
     {
-        Scene.Play();
+        var game = Scene.Play();
         var plants = Scene.Find("Plants").transform;
         Engine.Run(3);
         Assert.InRange(plants.childCount, 1, 4);
+        var plant = plants.GetChild(0);
+        var x = plant.position.x;
+        Engine.Run(1);
+        Assert.Equal(x + game.scrollSpeed, plant.position.x, 0.1f);
 
         var wall = new GameObject("Wall");
         wall.transform.position = Scene.Find("ObjectSpawnPoint").transform.position;
@@ -161,6 +165,9 @@ public class JobTests
         Scene.Send(Scene.Find("Pitfall"), "OnTriggerStay2D", Scene.Find("player"));
         Engine.Run(3);
         Assert.Equal(count, plants.childCount);
+        x = plant.position.x;
+        Engine.Run(1);
+        Assert.Equal(x, plant.position.x);
     }
 
     [Fact]
@@ -558,10 +565,11 @@ public class JobTests
     {
         var game = Scene.Play();
         Assert.Equal(0.75f, Scene.Get<AudioSource>("Layer0").volume);
+        var fadingIn = Scene.Get<AudioSource>("Layer2");
+        Assert.Equal(0f, fadingIn.volume);
 
         game.score = 100;
         Engine.Frame();
-        var fadingIn = Scene.Get<AudioSource>("Layer2");
         Engine.Run(0.5f);
         Assert.InRange(fadingIn.volume, 0.3f, 0.45f);
         Engine.Run(0.55f);

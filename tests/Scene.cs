@@ -60,7 +60,7 @@ public static class Scene
     public static int Count(string name) => UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == name);
 
     /// <summary>The body of the first archer of the first cluster.</summary>
-    public static GameObject Enemy() => Find("Enemy").transform.Find("Body").gameObject;
+    public static GameObject Enemy() => Find("Enemy/Body");
 
     /// <summary>The first archer comes into view and shoots; returns its arrow.</summary>
     public static GameObject Arrow()

@@ -108,7 +108,13 @@ namespace UnityEngine
             }
         }
 
-        public static GameObject Find(string name) => Engine.SceneObjects().FirstOrDefault(o => o.name == name);
+        /// <summary>Finds an object by its name, or by a path of names such as "Enemy/Body".</summary>
+        public static GameObject Find(string name)
+        {
+            var path = name.Split('/', 2);
+            return Engine.SceneObjects().Where(o => o.name == path[0])
+                .Select(o => path.Length == 1 ? o.transform : o.transform.Find(path[1])).FirstOrDefault(t => t != null)?.gameObject;
+        }
 
         public static GameObject FindWithTag(string tag) => Engine.SceneObjects().FirstOrDefault(o => o.tag == tag);
 
