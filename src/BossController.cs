@@ -66,7 +66,7 @@ public class BossController : MonoBehaviour
         UpdateHealthBar();
         // On death the game goes back to the difficulty that was set before the boss, pauses
         // scrolling for one second, and awards 1000 points on top of raising the target score by
-        // 1000.
+        // 1000. A pitfall marker still shown is removed, so the next boss level can show one.
         if (health <= 0)
         {
             Destroy(gameObject);
@@ -84,6 +84,7 @@ public class BossController : MonoBehaviour
             if(GameObject.Find("PitfallIndicator(Clone)") != null)
             {
                 Destroy(GameObject.Find("PitfallIndicator(Clone)"));
+                GameManager.Instance.hasPitfallMarker = false;
             }
         }
     }

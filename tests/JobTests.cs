@@ -474,12 +474,14 @@ public class JobTests
         Assert.True(marker.GetComponent<Animator>().GetBool("active"));
         Scene.Send(Scene.Find("PitfallMarkerArea"), "OnTriggerExit2D", player.gameObject);
         Assert.True(marker == null);
+        Scene.Send(Scene.Find("PitfallMarkerArea"), "OnTriggerStay2D", player.gameObject);
 
         Scene.Send(boss, "OnTriggerEnter2D", Scene.Find("Rock"));
         Assert.Equal(0.5f, Scene.Get<Image>("BossHealth").rectTransform.localScale.x);
         var score = game.score;
         Scene.Send(boss, "OnTriggerEnter2D", Scene.Find("Tree"));
         Assert.True(boss == null);
+        Assert.Null(Scene.Find("PitfallIndicator(Clone)"));
         Assert.Null(Scene.Find("Mammoth(Clone)"));
         Assert.InRange(game.score, score + 1000, score + 1001);
         Assert.Equal("ExtremeClusters", Scene.Get<ClusterSpawner>("ObjectSpawner").clusters[0].transform.parent.name);
@@ -490,6 +492,14 @@ public class JobTests
         Assert.InRange(System.Math.Abs(player.rotation.y), 0, 0.01f);
         Engine.Run(1.05f);
         Assert.Equal(0, Scene.Get<AudioSource>("Layer6").volume);
+
+        game.score = 1600;
+        Engine.Run(1.05f);
+        game.score = 1700;
+        Engine.Run(3.05f);
+        Assert.True(game.bossLevel);
+        Scene.Send(Scene.Find("PitfallMarkerArea"), "OnTriggerStay2D", player.gameObject);
+        Assert.NotNull(Scene.Find("PitfallIndicator(Clone)"));
     }
 
     [Fact]
