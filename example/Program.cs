@@ -63,6 +63,7 @@ public static class Program
                 {
                     return target == null ? "no object named " + words[1] + " in the scene" : words[3] + " is not an object with a collider in the scene";
                 }
+                Engine.StartPending();
                 target.SendMessage(words[2], words[2].StartsWith("OnCollision") ? new Collision2D(collider) : collider);
                 break;
             default:

@@ -52,6 +52,7 @@ public static class Scene
     public static void Send(GameObject target, string message, GameObject other = null)
     {
         var collider = other?.GetComponent<Collider2D>();
+        Engine.StartPending();
         target.SendMessage(message, message.StartsWith("OnCollision") ? new Collision2D(collider) : collider);
         Engine.Frame();
     }

@@ -164,7 +164,9 @@ namespace UnityEngine
             }
         }
 
-        private static void StartPending()
+        /// <summary>Runs Start on every enabled script that has not started, as at the top of a frame;
+        /// the host calls it before a message that the physics or renderer would send.</summary>
+        public static void StartPending()
         {
             foreach (var script in Scripts().Where(s => s.enabled && !s.started).ToArray())
             {
