@@ -145,11 +145,11 @@ public class DragController : MonoBehaviour
                 }
 
                 objectBeingDragged = null;
-                GameManager.Instance.isDragging = false;
-                GameManager.Instance.isDraggingPitfallObject = false;
                 GameObject.Find("SoundEffects").GetComponent<SoundEffects>().swipeSound.Play();
             }
         }
+        GameManager.Instance.isDragging = false;
+        GameManager.Instance.isDraggingPitfallObject = false;
         //destroy the hitbox object, no longer needed
         Destroy(gameObject);
         // This runs after Destroy(gameObject), which is deferred to the end of the frame, so the

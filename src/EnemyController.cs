@@ -45,7 +45,7 @@ public class EnemyController : MonoBehaviour {
     /// Shoots an arrow in the direction of the player
     /// </summary>
     private void Attack() {
-        if (isAlive) {
+        if (isAlive && arrowsShot < arrowLimit) {
             target = GameObject.FindWithTag("Player").transform;
 
             animator.Play("enemy_bow_shoot");

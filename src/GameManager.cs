@@ -278,6 +278,7 @@ public class GameManager : MonoBehaviour
                 stormInstance.GetComponent<Rigidbody2D>().MovePosition(touchPosition);
                 break;
             case TouchPhase.Ended:
+            case TouchPhase.Canceled:
                 stormInstance.SendMessage("Destroy");
                 break;
         }

@@ -41,10 +41,10 @@ public class PitfallMarkerArea : MonoBehaviour
     {
         if (GameManager.Instance.bossLevel)
         {
-            if (collision.gameObject.layer == 9)
+            if (collision.gameObject.layer == 9 && marker != null)
             {
-                // marker is the one this component created. If another area created it, this field
-                // is null and the call throws.
+                // marker is the one this component created. An area whose marker is gone, or that
+                // created none because another area had, leaves the flag to the area that holds one.
                 Destroy(marker.gameObject);
                 GameManager.Instance.hasPitfallMarker = false;
             }

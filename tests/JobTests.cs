@@ -219,8 +219,14 @@ public class JobTests
         var game = Scene.Play();
         var pit = Scene.Find("Pitfall");
         var rock = Scene.Find("Rock");
+        Input.SetMouse(new Vector3(960, 540), TouchPhase.Began);
+        Engine.Frame();
+        Scene.Send(Scene.Find("Storm(Clone)"), "OnTriggerEnter2D", rock);
         Scene.Send(pit, "OnCollisionEnter2D", rock);
         Assert.True(rock == null);
+        Input.SetMouse(new Vector3(960, 540), TouchPhase.Ended);
+        Engine.Frame();
+        Assert.False(game.isDragging || game.isDraggingPitfallObject);
         Assert.Equal("RockBridge(Clone)", pit.transform.GetChild(0).name);
         Assert.False(pit.GetComponent<BoxCollider2D>().enabled || pit.GetComponent<EdgeCollider2D>().enabled);
         Assert.Equal(17, pit.layer);
@@ -474,7 +480,11 @@ public class JobTests
         Assert.True(marker.GetComponent<Animator>().GetBool("active"));
         Scene.Send(Scene.Find("PitfallMarkerArea"), "OnTriggerExit2D", player.gameObject);
         Assert.True(marker == null);
+        var second = Object.Instantiate(Scene.Find("PitfallMarkerArea"), new Vector3(), Quaternion.identity);
+        Scene.Send(second, "OnTriggerStay2D", player.gameObject);
+        Scene.Send(Scene.Find("PitfallMarkerArea"), "OnTriggerExit2D", player.gameObject);
         Scene.Send(Scene.Find("PitfallMarkerArea"), "OnTriggerStay2D", player.gameObject);
+        Assert.Equal(1, Scene.Count("PitfallIndicator(Clone)"));
 
         Scene.Send(boss, "OnTriggerEnter2D", Scene.Find("Rock"));
         Assert.Equal(0.5f, Scene.Get<Image>("BossHealth").rectTransform.localScale.x);

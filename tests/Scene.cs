@@ -13,6 +13,7 @@ public static class Scene
     /// <summary>A fresh GameScene from empty prefs (or the prefs that <paramref name="prefs"/> sets), one frame in.</summary>
     public static GameManager Open(Action prefs = null)
     {
+        arrows = 0;
         Engine.Clear();
         PlayerPrefs.DeleteAll();
         prefs?.Invoke();
@@ -63,10 +64,17 @@ public static class Scene
     /// <summary>The body of the first archer of the first cluster.</summary>
     public static GameObject Enemy() => Find("Enemy/Body");
 
-    /// <summary>The first archer comes into view and shoots; returns its arrow.</summary>
+    private static int arrows;
+
+    /// <summary>The next archer that has not been seen comes into view and shoots; returns its
+    /// arrow. Once every archer has been seen, the player reaching an end point brings more.</summary>
     public static GameObject Arrow()
     {
-        Send(Enemy(), "OnBecameVisible");
+        if (arrows == UnityEngine.Object.FindObjectsOfType<EnemyController>().Length)
+        {
+            Send(Find("EndPoint"), "OnTriggerEnter2D", Find("player"));
+        }
+        Send(UnityEngine.Object.FindObjectsOfType<EnemyController>()[arrows++].gameObject, "OnBecameVisible");
         Engine.Run(0.6f);
         return Find("Projectile(Clone)");
     }
