@@ -112,8 +112,8 @@ public class DragController : MonoBehaviour
         if (collision.gameObject.layer == 24 && collision.gameObject.name == "Body" && collision.gameObject.GetComponent<EnemyController>().diedFromSpear)
         {
             GameObject spearObject = Instantiate(spear, collision.transform.position, Quaternion.identity, objectHolder.transform);
-            // 26 is the dropped-spear layer, so the new spear can be grabbed by a later touch.
-            spearObject.layer = 26;
+            // On the dropped-spear layer the new spear can be grabbed by a later touch.
+            spearObject.layer = spearDroppedLayer;
             collision.gameObject.GetComponent<EnemyController>().diedFromSpear = false;
             collision.gameObject.GetComponent<EnemyController>().UnequipSpear();
         }
