@@ -66,9 +66,9 @@ public class EnemyController : MonoBehaviour {
             float xVelocity = Vo * Mathf.Cos(theta);
             float yVelocity = Vo * Mathf.Sin(theta);
 
-            GameObject spawnedProejctile = Instantiate(projectile, projectilePosition, Quaternion.identity, objectHolder.transform);
+            GameObject spawnedProjectile = Instantiate(projectile, projectilePosition, Quaternion.identity, objectHolder.transform);
 
-            spawnedProejctile.GetComponent<Rigidbody2D>().velocity = new Vector2(xVelocity, yVelocity);
+            spawnedProjectile.GetComponent<Rigidbody2D>().velocity = new Vector2(xVelocity, yVelocity);
             arrowsShot++;
             gameObject.GetComponent<AudioSource>().Play();
             // Shots repeat every 2 s, each with a draw animation 0.5 s before it, until two arrows

@@ -404,7 +404,7 @@ public class GameManager : MonoBehaviour
     //regular platforming level 
     public void RotateScroll()
     {
-        GameObject objectHolder = GameObject.Find("ObjectSpawnPoint");
+        GameObject objectSpawnPoint = GameObject.Find("ObjectSpawnPoint");
         if (Instance.bossLevel)
         {
             // During the boss stage the scroll direction is reversed (+4) and the player faces the
@@ -412,13 +412,13 @@ public class GameManager : MonoBehaviour
             Instance.scrollSpeed = 4f;
             Instance.maxScrollSpeed = 4f;
             GameObject.Find("player").transform.Rotate(new Vector3(0f, 180f, 0f));
-            objectHolder.transform.position = new Vector3(objectHolder.transform.position.x - 70f, objectHolder.transform.position.y, 0f);
+            objectSpawnPoint.transform.position = new Vector3(objectSpawnPoint.transform.position.x - 70f, objectSpawnPoint.transform.position.y, 0f);
         } else
         {
             Instance.scrollSpeed = -4f;
             Instance.maxScrollSpeed = -4f;
             GameObject.Find("player").transform.Rotate(new Vector3(0f, -180f, 0f));
-            objectHolder.transform.position = new Vector3(objectHolder.transform.position.x + 70f, objectHolder.transform.position.y, 0f);
+            objectSpawnPoint.transform.position = new Vector3(objectSpawnPoint.transform.position.x + 70f, objectSpawnPoint.transform.position.y, 0f);
 
             // Layer6 fades out only on return from the boss stage, which pairs it with the fade-in
             // in AddDifficultyLevel.

@@ -55,13 +55,13 @@ public class MusicManager : MonoBehaviour
         AudioSource audioSource = GetAudioSource();
 
         // Each second adds 0.75 / FadeTime, so reaching 0.75 takes FadeTime seconds.
-        float startVolume = 0.75f;
+        float maxVolume = 0.75f;
 
         audioSource.volume = 0;
         
         while (audioSource.volume < 0.75)
         {
-            audioSource.volume += startVolume * (Time.deltaTime / FadeTime);
+            audioSource.volume += maxVolume * (Time.deltaTime / FadeTime);
 
             yield return null;
         }

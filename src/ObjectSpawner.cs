@@ -29,18 +29,18 @@ public class ObjectSpawner : MonoBehaviour
     {
         // Rounding a float from 1 to 2 picks the upper half about half the time.
         float randomBoolean = Mathf.Round(Random.Range(1.0f, 2.0f));
-        float seed;
+        float yPosition;
 
         if(randomBoolean == 1)
         {
-            seed = Random.Range(2.0f, 8.0f);
+            yPosition = Random.Range(2.0f, 8.0f);
         } else
         {
             // Range with its arguments swapped still returns a value from -8 to -2.
-            seed = Random.Range(-2.0f, -8.0f);
+            yPosition = Random.Range(-2.0f, -8.0f);
         }
 
-        return seed;
+        return yPosition;
     }
 
     //create ambient plants along width of the game (between -10 and 10), around an spawn point
@@ -48,9 +48,9 @@ public class ObjectSpawner : MonoBehaviour
     private float randomXPosition()
     {
         float spawnPointX = objectSpawnPoint.transform.position.x;
-        float seed = Random.Range(-10.0f, 10.0f);
+        float offset = Random.Range(-10.0f, 10.0f);
 
-        float xPosition = spawnPointX + seed;
+        float xPosition = spawnPointX + offset;
 
         return xPosition;
     }

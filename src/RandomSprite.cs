@@ -28,13 +28,13 @@ public class RandomSprite : MonoBehaviour
         spriteListLength = sprites.Length;
         // With int arguments the upper bound is excluded, so the index runs from 0 to Length-1.
         // When the sheet is empty this returns 0, and the indexing below throws.
-        int seed = Random.Range(0, spriteListLength);
+        int spriteIndex = Random.Range(0, spriteListLength);
 
         //catches the index exception when the
         //sprite sheet holds no sprites
         try
         {
-            renderer.sprite = sprites[seed] as Sprite;
+            renderer.sprite = sprites[spriteIndex] as Sprite;
         } catch(System.IndexOutOfRangeException e)
         {
             Debug.Log("Sprite error: " + gameObject.name);
