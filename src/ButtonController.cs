@@ -44,9 +44,9 @@ public class ButtonController : MonoBehaviour {
             // Slides are matched by name, "Tut" plus the number, among the objects tagged
             // TutorialCanvas; any other number hides every slide.
             if (tutorial.name != "Tut" + number.ToString()) {
-                tutorial.gameObject.GetComponent<Canvas>().enabled = false;
+                tutorial.GetComponent<Canvas>().enabled = false;
             } else {
-                tutorial.gameObject.GetComponent<Canvas>().enabled = true;
+                tutorial.GetComponent<Canvas>().enabled = true;
             }
         }
     }
@@ -60,7 +60,7 @@ public class ButtonController : MonoBehaviour {
         mainMenuCanvas.GetComponent<Canvas>().enabled = true;
         tutorialCanvas.GetComponent<Canvas>().enabled = false;
         foreach (GameObject tutorial in tutorials) {
-            tutorial.gameObject.GetComponent<Canvas>().enabled = false;
+            tutorial.GetComponent<Canvas>().enabled = false;
         }
     }
 

@@ -25,7 +25,7 @@ public class ClusterSpawner : MonoBehaviour {
     public List<GameObject> clusters;
 
     private void Start() {
-        objectHolder = GameObject.Find("SpawnedObjectsHolder").gameObject;
+        objectHolder = GameObject.Find("SpawnedObjectsHolder");
         cameraHeight = Camera.main.orthographicSize * 2;
         cameraWidth = Camera.main.aspect * cameraHeight;
     }

@@ -55,10 +55,9 @@ public class DragController : MonoBehaviour
             // object already held cannot be grabbed a second time.
             if (collision.gameObject.layer == projectileLayer || collision.gameObject.layer == draggableObjectLayer || collision.gameObject.layer == draggedLayer || collision.gameObject.layer == currencyLayer || collision.gameObject.layer == spearDroppedLayer)
             {
-                Vector3 v3 = transform.position;
                 objectBeingDragged = collision.gameObject;
-                deltaX = v3.x - objectBeingDragged.transform.position.x;
-                deltaY = v3.y - objectBeingDragged.transform.position.y;
+                deltaX = transform.position.x - objectBeingDragged.transform.position.x;
+                deltaY = transform.position.y - objectBeingDragged.transform.position.y;
 
                 //assign the layer for dragging
                 if (objectBeingDragged.name.Contains("Spear"))
@@ -133,10 +132,10 @@ public class DragController : MonoBehaviour
 
                 //projectiles are set to the dragged projectile layer, spears to the dropped spear layer,
                 //all other objects to the dragged layer
-                if (objectBeingDragged.gameObject.name.Contains("Projectile"))
+                if (objectBeingDragged.name.Contains("Projectile"))
                 {
                     objectBeingDragged.layer = projectileDraggedLayer;
-                } else if (objectBeingDragged.gameObject.name.Contains("Spear"))
+                } else if (objectBeingDragged.name.Contains("Spear"))
                 {
                     objectBeingDragged.layer = spearDroppedLayer;
                 } else

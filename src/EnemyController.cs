@@ -26,7 +26,7 @@ public class EnemyController : MonoBehaviour {
 
     // Use this for initialization
     void Start() {
-        objectHolder = GameObject.Find("SpawnedObjectsHolder").gameObject;
+        objectHolder = GameObject.Find("SpawnedObjectsHolder");
         animator = gameObject.transform.parent.GetComponent<Animator>();
         isAlive = true;
     }

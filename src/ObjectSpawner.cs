@@ -19,7 +19,7 @@ public class ObjectSpawner : MonoBehaviour
 
     private void Start()
     {
-        objectHolder = GameObject.Find("SpawnedObjectsHolder").gameObject;
+        objectHolder = GameObject.Find("SpawnedObjectsHolder");
         cameraHeight = Camera.main.orthographicSize * 2;
         cameraWidth = Camera.main.aspect * cameraHeight;
     }

@@ -29,7 +29,7 @@ public class PitfallMarkerArea : MonoBehaviour
             {
                 marker = Instantiate(pitfallMarker, new Vector3(collision.transform.position.x - 7, -0.5f), Quaternion.Euler(0, 0, 90), objectHolder.transform);
 
-                marker.gameObject.GetComponent<Animator>().SetBool("active", true);
+                marker.GetComponent<Animator>().SetBool("active", true);
 
                 GameManager.Instance.hasPitfallMarker = true;
             }
@@ -45,7 +45,7 @@ public class PitfallMarkerArea : MonoBehaviour
             {
                 // marker is the one this component created. An area whose marker is gone, or that
                 // created none because another area had, leaves the flag to the area that holds one.
-                Destroy(marker.gameObject);
+                Destroy(marker);
                 GameManager.Instance.hasPitfallMarker = false;
             }
         }

@@ -72,7 +72,7 @@ public class ProjectileController : MonoBehaviour {
         if (gameObject.transform.position.y > player.transform.position.y && !isBeingDestroyed && gameObject.layer != projectileDraggedLayer) {
             Vector3 position = gameObject.transform.position;
             position.y -= 2.0f;
-            var indicator = Instantiate(arrowIndicator, position, Quaternion.identity, transform);
+            Instantiate(arrowIndicator, position, Quaternion.identity, transform);
         } else {
             Destroy(gameObject);
         }

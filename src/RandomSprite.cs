@@ -34,7 +34,7 @@ public class RandomSprite : MonoBehaviour
         //sprite sheet holds no sprites
         try
         {
-            renderer.sprite = sprites[spriteIndex] as Sprite;
+            renderer.sprite = sprites[spriteIndex];
         } catch(System.IndexOutOfRangeException e)
         {
             Debug.Log("Sprite error: " + gameObject.name);

@@ -11,7 +11,7 @@ public class SaberSpawner : MonoBehaviour {
     private GameObject objectHolder;
 
     private void Start() {
-        objectHolder = GameObject.Find("SpawnedObjectsHolder").gameObject;
+        objectHolder = GameObject.Find("SpawnedObjectsHolder");
     }
 
     /// <summary>
