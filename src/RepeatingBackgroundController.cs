@@ -41,12 +41,12 @@ public class RepeatingBackgroundController : MonoBehaviour
         {
             // Moving 2× the width places this tile right after its partner. For example, with a
             // width of 20 a tile at -20.1 moves to 19.9.
-            Vector2 background0FinalPosition = new Vector2(groundHorizontalLength * -2, 0);
-            transform.position = (Vector2)transform.position + background0FinalPosition;
+            Vector2 offset = new Vector2(groundHorizontalLength * -2, 0);
+            transform.position = (Vector2)transform.position + offset;
         } else
         {
-            Vector2 background1FinalPosition = new Vector2(groundHorizontalLength * 2, 0);
-            transform.position = (Vector2)transform.position + background1FinalPosition;
+            Vector2 offset = new Vector2(groundHorizontalLength * 2, 0);
+            transform.position = (Vector2)transform.position + offset;
         }
     }
 }
