@@ -14,8 +14,8 @@ public class ClusterController : MonoBehaviour {
         // Each direct child of "Enemies" is one group; every object inside that group must carry a
         // CollisionId component.
         foreach(Transform child in gameObject.transform.Find("Enemies").transform) {
-            foreach(Transform enemies in child) {
-                enemies.GetComponent<CollisionId>().collisionId = id;
+            foreach(Transform enemyPart in child) {
+                enemyPart.GetComponent<CollisionId>().collisionId = id;
             }
             id++;
         }

@@ -59,9 +59,9 @@ public class ObjectSpawner : MonoBehaviour
      //no other objects (empty space)
     private bool spaceForNewObject(Vector3 spawnPosition)
     {
-        Collider2D[] collider = Physics2D.OverlapCircleAll(spawnPosition, 1f);
+        Collider2D[] colliders = Physics2D.OverlapCircleAll(spawnPosition, 1f);
 
-        if(collider.Length == 0)
+        if(colliders.Length == 0)
         {
             return true;
         }
