@@ -13,7 +13,7 @@ public class ClusterController : MonoBehaviour {
         var id = 1;
         // Each direct child of "Enemies" is one group; every object inside that group must carry a
         // CollisionId component.
-        foreach(Transform child in gameObject.transform.Find("Enemies").transform) {
+        foreach(Transform child in gameObject.transform.Find("Enemies")) {
             foreach(Transform enemyPart in child) {
                 enemyPart.GetComponent<CollisionId>().collisionId = id;
             }

@@ -19,7 +19,7 @@ public class SaberSpawner : MonoBehaviour {
     /// </summary>
     private void spawnSaber() {
         // Spawns distanceToPlayer units behind the player on the x axis, at the player's height.
-        spawnLocation = new Vector3(player.GetComponent<Transform>().position.x - distanceToPlayer, player.GetComponent<Transform>().position.y, 0);
+        spawnLocation = new Vector3(player.transform.position.x - distanceToPlayer, player.transform.position.y, 0);
         Instantiate(saber, spawnLocation, transform.rotation, objectHolder.transform);
     }
 
